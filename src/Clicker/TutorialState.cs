@@ -1,0 +1,7 @@
+namespace Clicker
+{
+    public static class TutorialState
+    {
+        public const int NotInTutorial = 0;
+    }
+}
