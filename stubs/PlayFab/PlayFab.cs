@@ -25,11 +25,6 @@ namespace PlayFab
 
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            if (!IsClientLoggedIn())
-            {
-                Engine.NextFrame(() => errorCallback(new PlayFabError { ErrorMessage = "not logged in" }));
-                return;
-            }
             foreach (var pair in request.Data) userData[pair.Key] = new UserDataRecord { Value = pair.Value };
             Engine.NextFrame(() => resultCallback(new UpdateUserDataResult()));
         }

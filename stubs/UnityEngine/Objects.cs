@@ -17,7 +17,6 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) => Engine.GameObjectOf(target).transform.root.gameObject.keepOnLoad = true;
         public static T FindObjectOfType<T>() where T : Object =>
             Engine.objects.Where(o => o.live).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
-        public override string ToString() => name;
     }
 
     public sealed class GameObject : Object
@@ -104,7 +103,7 @@ namespace UnityEngine
         private Transform parentTransform;
         internal List<Transform> children = new List<Transform>();
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public Transform root => parentTransform == null ? this : parentTransform.root;
 
         public Vector3 position
