@@ -96,6 +96,11 @@ public static class Program
         ui.vipDailyReward = panel<UIVipDailyReward>(ui, true);
         ui.hardMoneyBonus = child<HardMoneyBonus>(ui.transform, "HardMoneyBonus");
         ui.tutorial = child<TutorialPanel>(ui.transform, "Tutorial");
+        // Where the gem flies from and to, in screen points: the money bar's gem at the top, the merge bonus's progress
+        // under it, the new-creature popup's gem in the middle.
+        place(ui.moneyButtons, "hardMoneyObject", 900, 1850);
+        place(ui.moneyButtons, "hardMoneyFromBonus", 540, 1750);
+        place(ui.newCreature, "hardMoneyObject", 540, 960);
 
         set(ui.map, "planetItems", planets.Select(p => new PlanetBtn { planetId = p.id }).ToArray());
         set(ui.missionsList, "items", missions.Select(m =>
@@ -145,6 +150,14 @@ public static class Program
         var go = new GameObject(name);
         go.transform.SetParent(parent);
         return go.AddComponent<T>();
+    }
+
+    private static void place(Component panel, string field, float x, float y)
+    {
+        var point = new GameObject(field).transform;
+        point.SetParent(panel.transform);
+        point.position = new Vector3(x, y, 0);
+        set(panel, field, point);
     }
 
     // A purchase button kept interactable only while the player can pay, as CreaturesBankItem and UpgradeItem expect.

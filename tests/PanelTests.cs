@@ -52,6 +52,17 @@ public class PanelTests
         Assert.Equal(speed * 2, GameManager.gameController.MoneySoftSpeed);
         Assert.Equal(events + 3, Play.Events("booster").Count());
 
+        // two hours on, the income booster has run out; bought again, it runs its full hour
+        var timer = Core.Player.Timers.GetTimerById(Core.Player.Timers.incomeBoosterTimerId);
+        timer.tStart -= 2 * 3600 * TimeSpan.TicksPerSecond;
+        Play.Frames(11);
+        Assert.False(Core.Boosters.IsIncomeActive);
+        Core.Player.AddMoney(MoneyType.Hard, 10);
+        Play.Press(income.btn);
+        Play.Frames(11);
+        Assert.True(Core.Boosters.IsIncomeActive);
+        Assert.Matches("^(60m 00s|59m 5[5-9]s)$", Play.Get<Text>(bar, "incomeBonusTimerField").text);
+
         var gems = Core.Player.MoneyHard;
         Play.Press(bank, "hardAdsBtn");
         Assert.Equal(gems, Core.Player.MoneyHard);

@@ -24,8 +24,10 @@ public class ServiceTests
         Play.Press(vip, "termsLinkBtn");
         Assert.Equal("Log OpenURL https://docs.example/terms", Play.Log.Last());
         vip.Hide();
+        Core.UI.game.vipButton.gameObject.SetActive(false); // as UIGame.Init leaves it on a new start
         reload();
         Assert.False(vip.gameObject.activeSelf);
+        Assert.True(Core.UI.game.vipButton.gameObject.activeSelf);
         var speed = Play.Get<Text>(Core.UI.moneyButtons, "softSpeedField");
         Assert.Equal("2", speed.text);
 
@@ -250,19 +252,22 @@ public class ServiceTests
     }
 
     [Fact]
-    public void GemFliesFromTheBonusToTheMoneyBarInASecond()
+    public void GemFliesFromTheNewCreaturePopupToTheMoneyBarInASecond()
     {
-        Play.Boot();
-        var bonus = Core.UI.hardMoneyBonus;
-        var gem = Play.Get<Transform>(bonus, "bonusTransform");
-        bonus.Show(new Vector3(0, 0, 0), new Vector3(10, 20, 0));
+        Play.NewGame();
+        Play.Give(2);
+        var gem = Play.Get<Transform>(Core.UI.hardMoneyBonus, "bonusTransform");
+        var from = Play.Get<Transform>(Core.UI.newCreature, "hardMoneyObject").position;
+        var to = Core.UI.moneyButtons.hardMoneyObject.position;
+        Play.Press(Core.UI.newCreature, "okBtn");
         Assert.True(gem.gameObject.activeSelf);
+        Assert.Equal(from, gem.position);
         Play.Frames(5);
-        Assert.InRange(gem.position.x, 4.9f, 5.1f);
-        Assert.InRange(gem.position.y, 9.9f, 10.1f);
+        Assert.NotEqual(from, gem.position);
+        Assert.InRange(Vector3.Distance(Vector3.Lerp(from, to, 0.5f), gem.position), 0, 1);
         Play.Frames(6);
         Assert.False(gem.gameObject.activeSelf);
-        Assert.Equal(10f, gem.position.x, 3);
+        Assert.Equal(to, gem.position);
     }
 
     private static void set(object target, string field, object value) =>

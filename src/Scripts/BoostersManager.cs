@@ -39,7 +39,7 @@ namespace Clicker {
 			}
 
 			PlayerTimer timer = Core.Player.Timers.GetTimerById(id);
-			if (timer != null) {
+			if (timer != null && !timer.IsFinished) {
 				timer.AddSeconds(seconds);
 			} else {
 				PlayerTimer newTimer = Core.Player.Timers.AddTimer(seconds);

@@ -161,6 +161,7 @@ namespace Clicker {
 
 			UI.moneyBox.Check();
 			UI.vipDailyReward.Check();
+			UI.game.enableVipIfNeeded();
 
 			WaitBefore(2f, () => UI.vip.ShowAgressive());
 		}
