@@ -40,22 +40,33 @@ public class BootTests
         Play.NewGame();
         Play.Give(2, 2);
         Core.Player.AddMoney(MoneyType.Hard, 1234);
+        Core.Player.AddMoney(MoneyType.Soft, 5000);
         Core.Player.PlanetsSave.CurrentPlanet.Upgrade(UpgradeType.Magnet);
         Play.Frames(5);
 
         var saved = JsonConvert.DeserializeObject<PlayerData>(File.ReadAllText(Application.persistentDataPath + "/save"));
         Assert.Equal(1234, saved.MoneyHard);
-        string cloudMoney = null;
-        PlayFabClientAPI.GetUserData(new GetUserDataRequest(), r => cloudMoney = r.Data[PlayerData.MONEYHARD].Value, null);
-        Play.Frames(1);
-        Assert.Equal("1234", cloudMoney);
+        Action restored = () =>
+        {
+            Assert.True(Core.Player.MoneySoft >= 5000); // and what the creatures earn meanwhile
+            Assert.Equal(1234, Core.Player.MoneyHard);
+            Assert.Equal(new[] { 2, 2 }, Core.Player.PlanetsSave.CurrentPlanet.creatures);
+            Assert.Equal(1, Core.Player.PlanetsSave.CurrentPlanet.GetUpgradeProgress(UpgradeType.Magnet).upgradeIndex);
+        };
 
         Core.Player.DefaultStart();
         Core.Auth.LoadLocal();
         Core.Player.Init();
-        Assert.Equal(1234, Core.Player.MoneyHard);
-        Assert.Equal(new[] { 2, 2 }, Core.Player.PlanetsSave.CurrentPlanet.creatures);
-        Assert.Equal(1, Core.Player.PlanetsSave.CurrentPlanet.GetUpgradeProgress(UpgradeType.Magnet).upgradeIndex);
+        restored();
+
+        // Only the cloud's file is left, as after a reinstall: the start's login restores the player from it.
+        Assert.Single(Directory.GetFiles(Play.CloudPath));
+        File.Delete(Application.persistentDataPath + "/save");
+        Core.Player.DefaultStart();
+        Core.Auth.LoadLocal();
+        Core.Instance.Connect();
+        Play.Until(() => Core.UI.state == UIState.Game);
+        restored();
 
         var newer = Core.Player.GetDict();
         newer[PlayerData.VERSION] = (Core.Player.Version + 100).ToString();

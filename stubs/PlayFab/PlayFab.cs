@@ -1,7 +1,11 @@
-// Stand-in for the PlayFab client SDK and its server: login with the device id succeeds, user data is kept in memory for the run,
-// the time is this machine's UTC clock, and every answer arrives on a later frame, as the real SDK's do.
+// Stand-in for the PlayFab client SDK and its server: login with the device id succeeds, user data is kept between runs in a
+// file per PlayFab id, in a folder beside persistentDataPath (persistentDataPath + "-PlayFab") or in the one the environment
+// variable PLAYFAB_DATA_PATH names, the time is this machine's UTC clock, and every answer arrives on a later frame, as the
+// real SDK's do.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 using PlayFab.ClientModels;
 using UnityEngine;
 
@@ -9,8 +13,21 @@ namespace PlayFab
 {
     public static class PlayFabClientAPI
     {
-        private static readonly Dictionary<string, UserDataRecord> userData = new Dictionary<string, UserDataRecord>();
         private static string playFabId;
+
+        private static string userDataFile
+        {
+            get
+            {
+                var folder = Environment.GetEnvironmentVariable("PLAYFAB_DATA_PATH");
+                if (string.IsNullOrEmpty(folder)) folder = Application.persistentDataPath + "-PlayFab";
+                Directory.CreateDirectory(folder);
+                return Path.Combine(folder, playFabId + ".json");
+            }
+        }
+
+        private static Dictionary<string, string> userData =>
+            File.Exists(userDataFile) ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(userDataFile)) : new Dictionary<string, string>();
 
         public static bool IsClientLoggedIn() => playFabId != null;
 
@@ -25,13 +42,16 @@ namespace PlayFab
 
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            foreach (var pair in request.Data) userData[pair.Key] = new UserDataRecord { Value = pair.Value };
+            var data = userData;
+            foreach (var pair in request.Data) data[pair.Key] = pair.Value;
+            File.WriteAllText(userDataFile, JsonConvert.SerializeObject(data));
             Engine.NextFrame(() => resultCallback(new UpdateUserDataResult()));
         }
 
         public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            var data = new Dictionary<string, UserDataRecord>(userData);
+            var data = new Dictionary<string, UserDataRecord>();
+            foreach (var pair in userData) data[pair.Key] = new UserDataRecord { Value = pair.Value };
             Engine.NextFrame(() => resultCallback(new GetUserDataResult { Data = data }));
         }
 
