@@ -96,10 +96,13 @@ public static class Program
         ui.vipDailyReward = panel<UIVipDailyReward>(ui, true);
         ui.hardMoneyBonus = child<HardMoneyBonus>(ui.transform, "HardMoneyBonus");
         ui.tutorial = child<TutorialPanel>(ui.transform, "Tutorial");
-        // Where the gem flies from and to, in screen points: the money bar's gem at the top, the merge bonus's progress
-        // under it, the new-creature popup's gem in the middle.
+        // Where the gem flies from and to, in screen points: the money bar's gem at the top, the merge bonus's gem
+        // on its progress under it, the new-creature popup's gem in the middle.
         place(ui.moneyButtons, "hardMoneyObject", 900, 1850);
         place(ui.moneyButtons, "hardMoneyFromBonus", 540, 1750);
+        var mergeBonusChest = child<MergeBonusChest>(ui.moneyButtons.transform, "MergeBonusChest");
+        mergeBonusChest.transform.position = new Vector3(540, 1750, 0);
+        set(ui.moneyButtons, "mergeBonusChest", mergeBonusChest);
         place(ui.newCreature, "hardMoneyObject", 540, 960);
 
         set(ui.map, "planetItems", planets.Select(p => new PlanetBtn { planetId = p.id }).ToArray());

@@ -184,6 +184,7 @@ public class PlayTests
         Assert.Equal(3, Of(3).Single().creatureController.creatureId);
         Assert.Equal(0, planet.mergeProgress);
         Assert.Equal(gems, Core.Player.MoneyHard);
+        Assert.Equal(Core.UI.moneyButtons.GetComponentInChildren<MergeBonusChest>(true).transform.position, Play.Get<UnityEngine.Vector3>(Core.UI.hardMoneyBonus, "from"));
         Play.Frames(5);
         Assert.Equal(gems + 1, Core.Player.MoneyHard);
     }
