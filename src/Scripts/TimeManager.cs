@@ -25,6 +25,7 @@ namespace Clicker {
 		private DateTime serverResponseTime;
 		private float secondsFromRequest;
 		private float repeatRequestTimer;
+		private bool requesting;
 		
 		public DateTime serverTime { 
 			get { return serverResponseTime.AddSeconds(secondsFromRequest); } 
@@ -45,10 +46,12 @@ namespace Clicker {
 		}
 
 		private void requestTime() {
-			if (!PlayFabClientAPI.IsClientLoggedIn()) {
+			if (requesting || !PlayFabClientAPI.IsClientLoggedIn()) {
 				return;
 			}
+			requesting = true;
 			PlayFabClientAPI.GetTime(new GetTimeRequest(), result => {
+				requesting = false;
 				serverResponseTime = result.Time;
 				secondsFromRequest = 0;
 				
@@ -68,6 +71,7 @@ namespace Clicker {
 				if (onTimeLoaded != null) onTimeLoaded();
 			}, error => {
 				Core.WaitBefore(1, () => {
+					requesting = false;
 					requestTime();
 				});
 			});
