@@ -117,13 +117,13 @@ public class PlayTests
         Assert.Equal("12", Play.Get<Text>(bar, "softSpeedField").text);
 
         Core.Boosters.AddBoosterTime(BoosterType.Income, 600);
-        Play.Until(() => UnityEngine.Object.FindObjectOfType<ClickBpnusUI>() == null);
+        Play.Until(() => UnityEngine.Object.FindObjectOfType<ClickBonusUI>() == null);
         Assert.Equal(new BigInteger(24), GameManager.gameController.MoneySoftSpeed);
         var before = Core.Player.MoneySoft;
         Play.Tap(Play.Creatures.First(c => c.creatureController.creatureId == 4));
         var paid = (int)(Core.Player.MoneySoft - before);
         Assert.Contains(paid, new[] { 16, 32, 48 });
-        var bonus = UnityEngine.Object.FindObjectOfType<ClickBpnusUI>();
+        var bonus = UnityEngine.Object.FindObjectOfType<ClickBonusUI>();
         Assert.Equal("ClickBonus", bonus.name);
         Assert.Equal(paid.ToString(), bonus.GetComponent<Text>().text);
 

@@ -284,9 +284,9 @@ namespace Clicker
             if (Core.Boosters.IsBubbleActive)
                 bubbleSpawnPeriod /= 2f;
 
-            var _data = Core.GameData.Upgrades.UpgradeByType(UpgradeType.Magnet);
-            var _progress = Core.Player.PlanetsSave.CurrentPlanet.GetUpgradeProgress(UpgradeType.Magnet);
-            magnetPeriod = _data.TotalValue(_progress.upgradeIndex);
+            var magnetData = Core.GameData.Upgrades.UpgradeByType(UpgradeType.Magnet);
+            var magnetProgress = Core.Player.PlanetsSave.CurrentPlanet.GetUpgradeProgress(UpgradeType.Magnet);
+            magnetPeriod = magnetData.TotalValue(magnetProgress.upgradeIndex);
         }
 
         private void updateGame()

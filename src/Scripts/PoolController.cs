@@ -5,7 +5,7 @@ public class PoolController : MonoBehaviour {
 	[SerializeField] GameObject template;
 	[SerializeField] int objectsNumber;
 	
-	private List<GameObject> instanses = new List<GameObject>();
+	private List<GameObject> instances = new List<GameObject>();
 	private List<bool> isFree = new List<bool>();
 	
 	
@@ -22,11 +22,11 @@ public class PoolController : MonoBehaviour {
 	
 	private void prespawnObjects() {
 		if (template == null) return;
-		while (instanses.Count < objectsNumber) {
+		while (instances.Count < objectsNumber) {
 			GameObject obj = Instantiate(template, transform);
 			obj.SetActive(false);
 			obj.name = template.name;
-			instanses.Add(obj);
+			instances.Add(obj);
 			isFree.Add(true);
 		}
 	}
@@ -40,7 +40,7 @@ public class PoolController : MonoBehaviour {
 	    GameObject obj = null;
 		for (int num = 0; num < objectsNumber; num++) {
 			if (isFree[num]) {
-				obj = instanses[num].gameObject;
+				obj = instances[num].gameObject;
 			}
 		}
 		
@@ -50,7 +50,7 @@ public class PoolController : MonoBehaviour {
 			
 			for (int num = 0; num < objectsNumber; num++) {
 				if (isFree[num]) {
-					obj = instanses[num].gameObject;
+					obj = instances[num].gameObject;
 				}
 			}
 		}
@@ -59,12 +59,12 @@ public class PoolController : MonoBehaviour {
 		
 		obj.gameObject.SetActive(true);
 		
-		int index = instanses.IndexOf(obj.gameObject);
+		int index = instances.IndexOf(obj.gameObject);
 		isFree[index] = false;
 		return obj;
 	}
 	public void Return (GameObject obj) {
-		int index = instanses.IndexOf(obj);
+		int index = instances.IndexOf(obj);
 		isFree[index] = true;
 		obj.transform.SetParent(transform);
 		obj.gameObject.SetActive(false);

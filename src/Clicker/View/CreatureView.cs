@@ -207,15 +207,15 @@ namespace Clicker
                     BigInteger addSoft = creatureController.creatureData.GetSoftPerSecond();
                     if (UnityEngine.Random.Range(0f, 1f) < 0.2f)
                     {
-                        var multyplier = UnityEngine.Random.Range(2,4);
-                        addSoft *= multyplier;
+                        var multiplier = UnityEngine.Random.Range(2,4);
+                        addSoft *= multiplier;
                     }
 
                     if (Core.Boosters.IsIncomeActive)
                         addSoft *= 2;
 
                     Core.Player.AddMoney(MoneyType.Soft, addSoft);
-                    ClickBpnusUI.Show(addSoft.FormatMoney(), false, this.transform.position);
+                    ClickBonusUI.Show(addSoft.FormatMoney(), false, this.transform.position);
 
                     anim.Stop();
                     anim.Play();

@@ -218,7 +218,7 @@ namespace Clicker
             return creaturesForPurchase;
         }
 
-        public Price GetCreatureSoftPriceWithMultiplayer(int creatureId)
+        public Price GetCreatureSoftPriceWithMultiplier(int creatureId)
         {
             int purchasesCurrentCreature = GetCreaturePurchasesSoft(creatureId);
             CreatureData creatureData = Core.GameData.Creatures.Get(creatureId);
@@ -251,7 +251,7 @@ namespace Clicker
             return price;
         }
 
-        public Price GetCreatureHardPriceWithMultiplayer(int creatureId)
+        public Price GetCreatureHardPriceWithMultiplier(int creatureId)
         {
             int purchasesCurrentCreature = GetCreaturePurchasesHard(creatureId);
             CreatureData creatureData = Core.GameData.Creatures.Get(creatureId);

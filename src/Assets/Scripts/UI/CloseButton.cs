@@ -7,16 +7,16 @@ namespace Clicker
     public class CloseButton : MonoBehaviour
     {
         /// <summary> Parent panel </summary>
-        UIBase parentPanle;
+        UIBase parentPanel;
 
         /// <summary> Awake </summary>
         void Awake()
         {
-            parentPanle = GetComponentInParent<UIBase>();
+            parentPanel = GetComponentInParent<UIBase>();
             Button btn = GetComponent<Button>();
             btn.onClick.AddListener(() =>
             {
-                parentPanle.Hide();
+                parentPanel.Hide();
             });
         }
     }

@@ -57,12 +57,12 @@ namespace Clicker
         {
             softBtn.onClick.AddListener(() =>
             {
-                Price price = Core.Player.PlanetsSave.CurrentPlanet.GetCreatureSoftPriceWithMultiplayer(creatureData.id);
+                Price price = Core.Player.PlanetsSave.CurrentPlanet.GetCreatureSoftPriceWithMultiplier(creatureData.id);
                 tryToBuy(price);
             });
             hardBtn.onClick.AddListener(() =>
             {
-                Price price = Core.Player.PlanetsSave.CurrentPlanet.GetCreatureHardPriceWithMultiplayer(creatureData.id);
+                Price price = Core.Player.PlanetsSave.CurrentPlanet.GetCreatureHardPriceWithMultiplier(creatureData.id);
                 tryToBuy(price);
             });
             adsBtn.onClick.AddListener(() =>
@@ -85,8 +85,8 @@ namespace Clicker
             // update speed field
             softSpeedField.text = string.Format(Core.Localizator.Get("monster_soft_speed"), NUtils.FormatMoney(creatureData.GetSoftPerSecond()));
             // update prices
-            Price softPrice = Core.Player.PlanetsSave.CurrentPlanet.GetCreatureSoftPriceWithMultiplayer(creatureData.id);
-            Price hardPrice = Core.Player.PlanetsSave.CurrentPlanet.GetCreatureHardPriceWithMultiplayer(creatureData.id);
+            Price softPrice = Core.Player.PlanetsSave.CurrentPlanet.GetCreatureSoftPriceWithMultiplier(creatureData.id);
+            Price hardPrice = Core.Player.PlanetsSave.CurrentPlanet.GetCreatureHardPriceWithMultiplier(creatureData.id);
             softPriceField.text = NUtils.FormatMoney(softPrice.priceValue);
             hardPriceField.text = NUtils.FormatMoney(hardPrice.priceValue);
             // update color for soft money

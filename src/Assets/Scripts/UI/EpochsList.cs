@@ -64,11 +64,11 @@ namespace Clicker
 
 		private void onPlayerChanged()
 		{
-			UpdateEpochAvailbale();
+			UpdateEpochAvailable();
 			updateEpochArrow();
 		}
 
-		public void UpdateEpochAvailbale()
+		public void UpdateEpochAvailable()
 		{
 			foreach (EpochListItem item in items)
 			{

@@ -56,10 +56,10 @@ namespace Clicker
 			nameField.text		= Core.Localizator.Get(missionData.missionName);
 			iconImage.sprite	= missionData.MissionSprite;
 			
-			System.TimeSpan temp = new System.TimeSpan(0, 0, missionData.durationSeconds); 
- 			int hours = (int)temp.TotalHours;
-			int mins = (int)(temp.TotalMinutes % 60);
-			int secs = (int)(temp.TotalSeconds % 60);	
+			System.TimeSpan time = new System.TimeSpan(0, 0, missionData.durationSeconds); 
+ 			int hours = (int)time.TotalHours;
+			int mins = (int)(time.TotalMinutes % 60);
+			int secs = (int)(time.TotalSeconds % 60);	
 			timeField.text = string.Format("{0}h {1}m {2}s", StringsCache.GetNumberWithZero(hours),StringsCache.GetNumberWithZero(mins), StringsCache.GetNumberWithZero(secs));
 
 			foreach (GameObject obj in rewardObjects)

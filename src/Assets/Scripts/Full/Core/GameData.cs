@@ -37,8 +37,8 @@ namespace Clicker
 
         private T loadJsonData<T>(string path)
         {
-            TextAsset contractText = Resources.Load<TextAsset>(path);
-            T data = JsonConvert.DeserializeObject<T>(contractText.text);
+            TextAsset textAsset = Resources.Load<TextAsset>(path);
+            T data = JsonConvert.DeserializeObject<T>(textAsset.text);
             return data;
         }
 
@@ -57,11 +57,11 @@ namespace Clicker
 
         public InGameProduct GetInGameProductById(string id)
         {
-            foreach (InGameProduct appStoreProduct in AppStore.inGameProducts)
+            foreach (InGameProduct inGameProduct in AppStore.inGameProducts)
             {
-                if (appStoreProduct.id == id)
+                if (inGameProduct.id == id)
                 {
-                    return appStoreProduct;
+                    return inGameProduct;
                 }
             }
 
@@ -164,13 +164,13 @@ namespace Clicker
             {
                 var epoch = epochs[epochIndex];
                 int creaturesCount = epoch.creatures.Count;
-                for(int creatureIntdex = 0; creatureIntdex < creaturesCount; creatureIntdex++)
+                for(int creatureIndex = 0; creatureIndex < creaturesCount; creatureIndex++)
                 {
-                    if (epoch.creatures[creatureIntdex] == id)
+                    if (epoch.creatures[creatureIndex] == id)
                     {
-                        if(creatureIntdex < creaturesCount - 1)
+                        if(creatureIndex < creaturesCount - 1)
                         {
-                            nextCreatureId = epoch.creatures[creatureIntdex + 1];
+                            nextCreatureId = epoch.creatures[creatureIndex + 1];
                             return true;
                         }
                         else

@@ -12,11 +12,11 @@ namespace Clicker
 
         public void Init()
         {
-            Core.Time.onTimeLoaded += onTimeUpgraded;
+            Core.Time.onTimeLoaded += onTimeLoaded;
             serverTimeUpdate(true);
         }
 
-        private void onTimeUpgraded()
+        private void onTimeLoaded()
         {
             serverTimeUpdate(true);
         }

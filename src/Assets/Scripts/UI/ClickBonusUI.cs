@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 namespace Clicker
 {
-    public class ClickBpnusUI : MonoBehaviour
+    public class ClickBonusUI : MonoBehaviour
     {
         private const float LIFETIME = 1f;
 
@@ -21,7 +21,7 @@ namespace Clicker
             icon.transform.localPosition = Vector3.zero;
             icon.AddComponent<Image>().sprite = hardMoney ? Core.GameSettings.Icons.HardMoneySmall : Core.GameSettings.Icons.SoftMoneySmall;
 
-            obj.AddComponent<ClickBpnusUI>();
+            obj.AddComponent<ClickBonusUI>();
         }
 
         private void Update()
