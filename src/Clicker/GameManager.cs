@@ -44,7 +44,7 @@ namespace Clicker
             Core.Player.OnChanged += onPlayerChanged;
 
             UpdateCurrentPlanet();
-            tutorialState = Core.Player.DefaultData ? 1 : 0;
+            tutorialState = Core.Player.DefaultData ? 1 : TutorialState.NotInTutorial;
         }
 
         public static void callOnEpochSelected()
@@ -74,7 +74,7 @@ namespace Clicker
             get
             {
                 var deltaTicks = ((DateTime.Now.Ticks / ticksInMillisecond) - timeOfLastBubbleSpawn);
-                return (float)deltaTicks / 1000f;
+                return deltaTicks / 1000f;
             }
         }
 
@@ -124,7 +124,7 @@ namespace Clicker
         private void Update()
         {
             updateGame();
-            if (tutorialState == 0)
+            if (tutorialState == TutorialState.NotInTutorial)
             {
                 updateBubbles();
                 updateMagnet();
@@ -208,7 +208,7 @@ namespace Clicker
                     break;
                 case 1600:
                     spawnBubble();
-                    tutorialState = 0;
+                    tutorialState = TutorialState.NotInTutorial;
                     Core.WaitBefore(5, delegate
                     {
                         Core.UI.vip.Show();
@@ -242,9 +242,7 @@ namespace Clicker
 
         private bool magnetAction()
         {
-            var start = 0;
-
-            for (var i = start; i < gameView.creatureViews.Count; i++)
+            for (var i = 0; i < gameView.creatureViews.Count; i++)
                 for (var j = i + 1; j < gameView.creatureViews.Count; j++)
                     if (gameView.creatureViews[i].creatureController.creatureId == gameView.creatureViews[j].creatureController.creatureId)
                         if (gameView.creatureViews[i].tryMerge(gameView.creatureViews[j]))

@@ -138,7 +138,7 @@ namespace Clicker {
 				player.DefaultData = false;
 			}
 			
-			if(player.GlobalVersion < 76) {
+			if(player.GlobalVersion < PlayerData.GLOBAL_VERSION_VALUE) {
 				player.DefaultStart();
 			}
 			
@@ -161,7 +161,7 @@ namespace Clicker {
 				string json = System.IO.File.ReadAllText(path);
 				PlayerData data = JsonConvert.DeserializeObject<PlayerData>(json);
 				
-				if(data.GlobalVersion < 76) {
+				if(data.GlobalVersion < PlayerData.GLOBAL_VERSION_VALUE) {
 					data.DefaultStart();
 				}
 				Core.Player.CopyPlayerFrom(data);

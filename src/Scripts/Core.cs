@@ -53,8 +53,7 @@ namespace Clicker {
 		}
 
 		private static IEnumerator waitBefore(float seconds, Action action) {
-			WaitForSeconds delay = new WaitForSeconds(seconds);
-			yield return delay;
+			yield return new WaitForSeconds(seconds);
 			action();
 		}
 

@@ -118,8 +118,7 @@ namespace Clicker
 
             if(followMouse)
             {
-                Vector3 mousePos = Vector3.zero;
-                mousePos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+                Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
                 mousePos.z = 0;
 
                 t.position = mousePos - clickOffset;
@@ -182,7 +181,7 @@ namespace Clicker
             var pc = GetComponent<PolygonCollider2D>();
             if (pc != null)
                 Destroy(pc);
-            var c = gameObject.AddComponent<PolygonCollider2D>();
+            gameObject.AddComponent<PolygonCollider2D>();
         }
 
         private void click(bool autoClick)

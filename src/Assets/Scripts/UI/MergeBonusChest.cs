@@ -33,7 +33,7 @@ namespace Clicker
 			UpgradeData upgradeData = Core.GameData.Upgrades.UpgradeByType(UpgradeType.MergeBonus);
 			int mergesPerBonus = upgradeData.TotalValue(progressData.upgradeIndex);
 			int mergesCurrent = Core.Player.PlanetsSave.CurrentPlanet.GetMergeProgress();
-			progressImage.anchorMax = new Vector2((float)mergesCurrent / (float)mergesPerBonus, 1f);
+			progressImage.anchorMax = new Vector2((float)mergesCurrent / mergesPerBonus, 1f);
 			progressImage.offsetMax = Vector2.zero;
 		}
 	}

@@ -37,7 +37,7 @@ namespace Clicker
             if (Core.Store.VipActive)
                 return;
 
-            if (GameManager.tutorialState != 0)
+            if (GameManager.tutorialState != TutorialState.NotInTutorial)
                 return;// not show when tutorial is started
 
             if ((System.DateTime.UtcNow - lastShowPopupTime ).TotalDays >= 1)

@@ -67,14 +67,14 @@ namespace Clicker
 					case RewardType.MaxCreature:
 						var count = Core.Player.PlanetsSave.LastPlanet.collection.Count;
 						var lastCreatureInList = Core.Player.PlanetsSave.LastPlanet.collection[count - 1];
-						rewardChestOption[rewardOptionNumber] = reward.type.ToString() + string.Empty + lastCreatureInList;
+						rewardChestOption[rewardOptionNumber] = reward.type.ToString() + lastCreatureInList;
 						break;
 					case RewardType.MoneyHard:
-						rewardChestOption[rewardOptionNumber] = reward.type.ToString() + string.Empty + reward.value;
+						rewardChestOption[rewardOptionNumber] = reward.type.ToString() + reward.value;
 
 						break;
 					case RewardType.MoneySoftBySoftSpeed:
-						rewardChestOption[rewardOptionNumber] = reward.type.ToString() + string.Empty + BigInteger.Log10(reward.value * GameManager.gameController.MoneySoftSpeed);
+						rewardChestOption[rewardOptionNumber] = reward.type.ToString() + BigInteger.Log10(reward.value * GameManager.gameController.MoneySoftSpeed);
 						break;
 				}
 				reward.Take(false);
