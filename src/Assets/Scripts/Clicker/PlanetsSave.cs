@@ -75,6 +75,7 @@ namespace Clicker
             }
 
             PlanetSave planetSave = new PlanetSave(id);
+            Core.Analytics.SendEpochUnlockEvent(1, id);
             planets.Add(planetSave);
             planetsDic.Add(id, planetSave);
 
@@ -131,7 +132,6 @@ namespace Clicker
         {
             planetId = id;
             epochs = new List<int> { 1 };
-            Core.Analytics.SendEpochUnlockEvent(1,planetId);
             creatures = new List<int>();
             bubbles = 0;
             creaturePurchases = new List<CreaturesPurchaseSave>();

@@ -28,6 +28,11 @@ namespace Clicker
             Core.Player.OnChanged += onPlayerChanged;
         }
 
+        private void OnDestroy()
+        {
+            Core.Player.OnChanged -= onPlayerChanged;
+        }
+
         private void onPlayerChanged()
         {
             if (targetPrice != null)

@@ -28,9 +28,8 @@ namespace Clicker
             {
                 gameObject.SetActive(true);
                 updateTime();
+                SendAnalyticEvent("show");
             }
-            
-            SendAnalyticEvent("show");
         }
 
         public void SendAnalyticEvent(string action)
